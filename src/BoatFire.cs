@@ -19,7 +19,7 @@ public class BoatFire : MonoBehaviour {
 
     // Update is called once per frame
     void Update () {
-        if (Input.GetKeyDown("b"))
+        if (Input.GetKeyDown("b") && bs.isLocalPlayer)
         {
             bs.Cmd_Shoot(direction);
         }

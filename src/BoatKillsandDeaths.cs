@@ -47,8 +47,9 @@ public class BoatKillsandDeaths : NetworkBehaviour {
 	// Update is called once per frame
 	void Update () {
         // The buttons are looked up every frame while the panel is open, but onClickSetted
-        // attaches the listeners only once, so one click never buys twice.
-        if (gui.panelIsOpen)
+        // attaches the listeners only once, and only on the local player's boat, so one click
+        // never buys twice.
+        if (gui.panelIsOpen && isLocalPlayer)
         {
             fRUpButton = GameObject.Find("GUI/UpgradePanel/FireRateButton").GetComponent<Button>();
             mSUpButton = GameObject.Find("GUI/UpgradePanel/MinSpeedButton").GetComponent<Button>();

@@ -40,12 +40,16 @@ public class BoatSelect : NetworkBehaviour {
         ship4 = shipButton4.GetComponent<Button>();
         ship5 = shipButton5.GetComponent<Button>();
 
-        ship0.onClick.AddListener(()=> { Cmd_SetCharacter(0); });
-        ship1.onClick.AddListener(()=> { Cmd_SetCharacter(1); });
-        ship2.onClick.AddListener(()=> { Cmd_SetCharacter(2); });
-        ship3.onClick.AddListener(()=> { Cmd_SetCharacter(3); });
-        ship4.onClick.AddListener(()=> { Cmd_SetCharacter(4); });
-        ship5.onClick.AddListener(()=> { Cmd_SetCharacter(5); });
+        // The shared buttons choose the local player's hull only.
+        if (isLocalPlayer)
+        {
+            ship0.onClick.AddListener(()=> { Cmd_SetCharacter(0); });
+            ship1.onClick.AddListener(()=> { Cmd_SetCharacter(1); });
+            ship2.onClick.AddListener(()=> { Cmd_SetCharacter(2); });
+            ship3.onClick.AddListener(()=> { Cmd_SetCharacter(3); });
+            ship4.onClick.AddListener(()=> { Cmd_SetCharacter(4); });
+            ship5.onClick.AddListener(()=> { Cmd_SetCharacter(5); });
+        }
 
         // Every hull is hidden and the first shown, so a boat appears as ship 0 until a selection
         // arrives.
