@@ -75,6 +75,7 @@ public class GameTests
     public void Join_ResendsTheStoredHullOnceAndClearsTheFlag()
     {
         Run("wait 0.1", "click Ship3");
+        Get<BoatSelect>("Boat1").Cmd_SetCharacter(6);
         Get<BoatSelect>("Boat1").Rpc_SetCharacter(0);
         Object.Instantiate(GameObject.Find("Boat2"), Vector3.zero, new Quaternion());
         Run("wait 0.1");
@@ -152,6 +153,7 @@ public class GameTests
         Run("wait 3.1");
         Assert.Equal(100, Get<BoatStats>("Boat1").GetCurrentHealth());
         Assert.Equal(-3f, Boat("Boat1").position.x);
+        Assert.InRange(Boat("Boat1").position.y, 0, 0.5f);
         Assert.Equal(0, Hull("Boat1"));
         NetworkManager.startPositions.Clear();
         Get<boat>("Boat2").Cmd_Shoot(90);
