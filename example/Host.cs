@@ -29,7 +29,7 @@ public static class Host
 
     static GameObject[] Make8(string name, GameObject parent) => Enumerable.Range(1, 8).Select(i => Make(name + i, parent)).ToArray();
 
-    // A bought skill's button: a click starts its cooldown, as the scene wires it.
+    // A bought skill's button: a click starts its cooldown.
     static GameObject SkillButton(string name, GameObject parent)
     {
         var button = MakeButton(name, parent);
@@ -81,7 +81,7 @@ public static class Host
         for (int i = 0; i < 6; i++) MakeButton("Ship" + i, select);
         MakeButton("Confirm", select).onClick.AddListener(select.AddComponent<CharacterSelectUI>().ConfirmButton);
 
-        // Prefabs: kept out of the scene, copied into it by Instantiate.
+        // Prefabs, out of the scene.
         var bullet = Make("Bullet");
         bullet.AddComponent<Bullet>();
         bullet.AddComponent<AudioSource>();
@@ -141,7 +141,7 @@ public static class Host
                 return "";
             case "touch":
                 GameObject a = GameObject.Find(words[1]), b = GameObject.Find(words[2]);
-                // They meet in the next frame's physics step; a click is taken in the next frame too.
+                // Contacts, like clicks, are taken in the next frame.
                 Scene.Step(Frame, () =>
                 {
                     a.SendMessage("OnTriggerEnter2D", b.GetComponent<Collider2D>());

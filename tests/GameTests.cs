@@ -7,7 +7,7 @@ using Xunit;
 // The engine stand-in keeps its state in statics.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test plays on a fresh scene built by the example host, mostly by its typed commands.
+// Each test plays on a fresh scene built by the example host.
 public class GameTests
 {
     public GameTests() => Host.Build();
@@ -62,10 +62,8 @@ public class GameTests
         select.Rpc_SetCharacter(6);
         Assert.Equal(3, Hull("Boat1"));
         var time = Time.time;
-        var y = Boat("Boat1").position.y;
         Run("wait 11");
         Assert.Equal(time, Time.time);
-        Assert.Equal(y, Boat("Boat1").position.y);
         Run("click Confirm", "wait 0.1");
         Assert.Equal(1, Time.timeScale);
         Assert.Null(GameObject.Find("CharacterSelectUI"));

@@ -24,8 +24,7 @@ public static class Scene
         Networking.NetworkManager.startPositions.Clear();
     }
 
-    // One frame: Start once, FixedUpdate (not while scaled time stands still), the host's contacts,
-    // Update, coroutines, timed destroys.
+    // One frame: Start, FixedUpdate while time runs, contacts, Update, coroutines, destroys.
     public static void Step(float dt, Action contacts = null)
     {
         Time.deltaTime = dt * Time.timeScale;
@@ -122,7 +121,7 @@ public class GameObject : Object
         foreach (var c in components.ToArray()) c.Call(methodName, value);
     }
 
-    // By name, or by a path of names such as "GUI/UpgradePanel/FireRateButton".
+    // By name or by path.
     public static GameObject Find(string name) => Scene.Objects.FirstOrDefault(o => o.activeInHierarchy && ("/" + o.path).EndsWith("/" + name));
     public static GameObject FindGameObjectWithTag(string tag) => Scene.Objects.FirstOrDefault(o => o.activeInHierarchy && o.tag == tag);
 }
@@ -223,7 +222,7 @@ public struct Quaternion
         }
     }
 
-    // The scripts turn about Z only, so rotations here are about Z: degrees in, products and turned vectors.
+    // Rotations about Z only, as the scripts use.
     public static Quaternion Euler(float x, float y, float z) =>
         new Quaternion(0, 0, (float)Math.Sin(z * Math.PI / 360), (float)Math.Cos(z * Math.PI / 360));
 

@@ -52,10 +52,10 @@ public class NetworkManager : MonoBehaviour
     public void StartHost() => NetworkServer.active = true;
     public void StartMatchMaker() => matchMaker = gameObject.AddComponent<NetworkMatch>();
 
-    // The registered start positions in turn; null when there are none.
+    // In turn; null when there are none.
     public Transform GetStartPosition() =>
         startPositions.Count == 0 ? null : startPositions[startPositionIndex++ % startPositions.Count];
 }
 
-// Stand-in for the matchmaking service, which cannot be had here: it only marks that the matchmaker started.
+// Stand-in for the matchmaking service, which cannot be had here: it only marks it started.
 public class NetworkMatch : MonoBehaviour { }
