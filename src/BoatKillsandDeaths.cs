@@ -136,13 +136,19 @@ public class BoatKillsandDeaths : NetworkBehaviour {
         deaths += 1;
     }
 
+    [Command]
+    void Cmd_SpendGolds(int amount)
+    {
+        golds -= amount;
+    }
+
     public void UpgradeFireRate()
     {
         // Eight upgrades lower fireRate from the default 1 to about 0.2 seconds between contact
         // shots.
         bsLeft.fireRate -= 0.1f;
         bsRight.fireRate -= 0.1f;
-        golds -= 100;
+        Cmd_SpendGolds(100);
         gui.FireSwordsNum += 1;
         gui.SetStars();
     }
@@ -150,14 +156,14 @@ public class BoatKillsandDeaths : NetworkBehaviour {
     {
         // Eight upgrades add 1.6 to yMinSpeed.
         GetComponent<boat>().yMinSpeed += 0.2f;
-        golds -= 100;
+        Cmd_SpendGolds(100);
         gui.MinPinsNum += 1;
         gui.SetStars();
     }
 
     public void BuyShot()
     {
-        golds -= 20;
+        Cmd_SpendGolds(20);
         gui.shotButton.SetActive(true);
         boughtShot = true;
         // Setting boughtShot disables the buy button in Update, which keeps this listener from
@@ -169,7 +175,7 @@ public class BoatKillsandDeaths : NetworkBehaviour {
 
     public void BuyFlash()
     {
-        golds -= 20;
+        Cmd_SpendGolds(20);
         gui.flashButton.SetActive(true);
         boughtMove = true;
         gui.flashButton.GetComponent<Button>().onClick.AddListener(() =>

@@ -45,8 +45,8 @@ public class BoatStats : NetworkBehaviour {
             // The killer is the playerID of the last bullet that hit, which Bullet stores before
             // calling this.
             var id = bullet.GetComponent<Bullet>().playerID;
-            NetworkServer.FindLocalObject(id).GetComponent<BoatKillsandDeaths>().AddKills();
-            Instantiate(addCoinEffect, transform.position, new Quaternion(0f, 0f, 0f, 0f));
+            if (isServer) NetworkServer.FindLocalObject(id).GetComponent<BoatKillsandDeaths>().AddKills();
+            Instantiate(addCoinEffect, transform.position, Quaternion.identity);
             Respawn();
         }
     }
@@ -79,7 +79,7 @@ public class BoatStats : NetworkBehaviour {
         else
         {
             transform.position = Vector3.zero;
-            transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+            transform.rotation = Quaternion.identity;
         }
 
         for (int i = 0; i < objsNeedToDisabled.Length; i++)

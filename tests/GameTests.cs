@@ -164,7 +164,7 @@ public class GameTests
     public void CoinEffect_RisesAndIsRemovedAfterASecond()
     {
         Play();
-        var coin = Object.Instantiate(Get<BoatStats>("Boat1").addCoinEffect, new Vector3(1, 2, 0), new Quaternion());
+        var coin = Object.Instantiate(Get<BoatStats>("Boat1").addCoinEffect, new Vector3(1, 2, 0), Quaternion.identity);
         Run("wait 0.5");
         Assert.Equal(2.75f, coin.transform.position.y, 2);
         Run("wait 0.6");

@@ -175,7 +175,7 @@ public class Transform : Component
 {
     internal readonly List<Transform> children = new List<Transform>();
     Transform _parent;
-    Quaternion _rotation = new Quaternion(0, 0, 0, 1);
+    Quaternion _rotation = Quaternion.identity;
     public Vector3 position;
 
     public Quaternion rotation { get => _rotation; set => _rotation = value.normalized; }
@@ -212,13 +212,15 @@ public struct Quaternion
     public float x, y, z, w;
     public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
+    public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+
     // A zero quaternion counts as no rotation.
     public Quaternion normalized
     {
         get
         {
             var n = (float)Math.Sqrt(x * x + y * y + z * z + w * w);
-            return n == 0 ? new Quaternion(0, 0, 0, 1) : new Quaternion(x / n, y / n, z / n, w / n);
+            return n == 0 ? identity : new Quaternion(x / n, y / n, z / n, w / n);
         }
     }
 
