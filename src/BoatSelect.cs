@@ -63,11 +63,11 @@ public class BoatSelect : NetworkBehaviour {
 
     // Update is called once per frame
     void Update () {
-        // The stored index is sent again so clients that joined later show this boat's chosen
-        // hull. Clearing the flag limits this to one send per join.
-        if (gm.addedNewPlayer)
+        // The server sends every boat's stored index again so clients that joined later show the
+        // chosen hulls. Clearing the flag limits this to one send per join.
+        if (isServer && gm.addedNewPlayer)
         {
-            Cmd_SetCharacter(index);
+            foreach (var select in FindObjectsOfType<BoatSelect>()) select.Rpc_SetCharacter(select.index);
             gm.addedNewPlayer = false;
         }
     }

@@ -74,10 +74,11 @@ public class GameTests
     {
         Run("wait 0.1", "click Ship3");
         Get<BoatSelect>("Boat1").Cmd_SetCharacter(6);
-        Get<BoatSelect>("Boat1").Rpc_SetCharacter(0);
-        Object.Instantiate(GameObject.Find("Boat2"), Vector3.zero, new Quaternion());
+        Get<BoatSelect>("Boat2").Cmd_SetCharacter(2);
+        foreach (var name in new[] { "Boat1", "Boat2" }) Get<BoatSelect>(name).Rpc_SetCharacter(0);
+        Object.Instantiate(GameObject.Find("Boat2"), Vector3.zero, Quaternion.identity);
         Run("wait 0.1");
-        Assert.Equal(3, Hull("Boat1"));
+        Assert.Equal((3, 2), (Hull("Boat1"), Hull("Boat2")));
         Assert.False(Get<GM>("GM").addedNewPlayer);
     }
 

@@ -60,6 +60,8 @@ public class Object
         else Scene.destroys[obj] = Math.Min(Scene.destroys.GetValueOrDefault(obj, float.MaxValue), Time.time + t);
     }
 
+    public static T[] FindObjectsOfType<T>() => Scene.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
+
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
         var copy = Copy(original, original.name + "(Clone)", null);
